@@ -1,0 +1,26 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+
+namespace ImportConfig {
+    class Program {
+        static void Main(string[] args) {
+            string appData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"Garralor\iStatusMonitor");
+            if (args.Length == 0) return;
+            try {
+                File.Move(Path.Combine(appData, @"Settings.xml"), Path.Combine(appData, @"Settings.xml.old"));
+            }
+            catch (Exception) {
+                File.Delete(Path.Combine(appData, @"Settings.xml.old"));
+                File.Move(Path.Combine(appData, @"Settings.xml"), Path.Combine(appData, @"Settings.xml.old"));
+            }
+            File.Copy(args[0], Path.Combine(appData, @"Settings.xml"));
+
+            var s = Assembly.GetExecutingAssembly().Location;
+            var f2 = s.Substring(0, s.LastIndexOf(@"\", StringComparison.Ordinal)) + @"\iStatusMonitor.exe";
+            Process p = new Process { StartInfo = { FileName = f2 } };
+            p.Start();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Garralor.Network
+{
+    public static class SlaCalc
+    {
+        public static float CalculateConnectSla(int replies, int tries)
+        {
+            var result = (1.0f - ((float)replies / (float)tries)) * 100.0f;
+            return result;
+        }
+
+        public static int CalculatePerformanceSla(List<int> times)
+        {
+            return times.Aggregate(0, (current, t) => current + t) / times.Count;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.NetworkInformation;
+
+namespace Garralor.Network
+{
+    public static class TraceRoute
+    {
+        /// <summary>
+        /// get the trace route to an address
+        /// </summary>
+        /// <param name="ipAddressOrHostName"></param>
+        /// <param name="b"></param>
+        /// <returns></returns>
+        public static IEnumerable<IPAddress> GetTraceRoute(String ipAddressOrHostName, byte[] b)
+        {
+            try
+            {
+                IPAddress ipAddress = Dns.GetHostEntry(ipAddressOrHostName).AddressList[0];
+                var lip = new List<IPAddress>();
+                using (var pingTracer = new Ping())
+                {
+                    var options = new PingOptions();
+                    options.DontFragment = true;
+                    options.Ttl = 1;
+                    for (int iCounter = 1; iCounter < 31; iCounter++)
+                    {
+                        var reply = pingTracer.Send(ipAddress, 1000, b, options);
+                        if (reply != null && reply.Status == IPStatus.Success)
+                        {
+                            lip.Add(reply.Address);
+                            break;
+                        }
+                        if (reply != null && reply.Status == IPStatus.TtlExpired)
+                        {
+                            lip.Add(reply.Address);
+                        }
+                        options.Ttl++;
+                    };
+                }
+                return lip;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+    }
+}
