@@ -6,6 +6,11 @@ namespace Garralor.Network
 {
     public static class ExternalIp
     {
+        /// <summary>
+        /// the address of the IP service
+        /// </summary>
+        public static string ServiceUrl { get; set; } = "https://ipcheck.example/api/ip-address";
+
         public static string RequestExternalIp()
         {
             try
@@ -16,7 +21,7 @@ namespace Garralor.Network
                 //the service gives a
                 //plain text response of your external IP.
 
-                var request = (HttpWebRequest)WebRequest.Create("https://ipcheck.example/api/ip-address");
+                var request = (HttpWebRequest)WebRequest.Create(ServiceUrl);
                 //set our cache policy
                 request.CachePolicy = policy;
                 request.Timeout = 1500 * 10;

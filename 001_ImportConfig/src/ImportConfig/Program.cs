@@ -18,7 +18,7 @@ namespace ImportConfig {
             File.Copy(args[0], Path.Combine(appData, @"Settings.xml"));
 
             var s = Assembly.GetExecutingAssembly().Location;
-            var f2 = s.Substring(0, s.LastIndexOf(@"\", StringComparison.Ordinal)) + @"\iStatusMonitor.exe";
+            var f2 = Path.Combine(Path.GetDirectoryName(s), @"iStatusMonitor.exe");
             Process p = new Process { StartInfo = { FileName = f2 } };
             p.Start();
         }

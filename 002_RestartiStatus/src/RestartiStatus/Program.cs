@@ -3,6 +3,7 @@ namespace RestartApp
 	using System.Reflection;
 	using System.Diagnostics;
 	using System;
+	using System.IO;
 	
 	class Program
 	{
@@ -11,7 +12,7 @@ namespace RestartApp
 			string ApplicationPath;
 			
 			ApplicationPath = Assembly.GetExecutingAssembly().Location;
-			ApplicationPath = ApplicationPath.Substring(0, ApplicationPath.LastIndexOf(@"\", StringComparison.Ordinal)) + @"\iStatusMonitor.exe";
+			ApplicationPath = Path.Combine(Path.GetDirectoryName(ApplicationPath), @"iStatusMonitor.exe");
 			
 			var myProcess = new Process {
 				StartInfo =	{
