@@ -23,4 +23,14 @@ public class LocalhostTests
         Assert.Equal(route[0], ni.Name);
         Assert.Equal(new IPAddress(Convert.ToInt64(route[2], 16)), Localhost.WhatsMyGateway(ni));
     }
+
+    [Fact]
+    public void GatewayMacIsTheOneInTheArpTable()
+    {
+        Environment.SetEnvironmentVariable("PATH", Path.Combine(Loopback.Root, "stubs") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        var ni = Localhost.GetMyInterface();
+        var gateway = Localhost.WhatsMyGateway(ni).ToString();
+        var entry = File.ReadLines("/proc/net/arp").Select(l => l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)).FirstOrDefault(e => e[0] == gateway);
+        Assert.Equal(entry?[3], Localhost.GetDefaultGatewayMac(ni));
+    }
 }

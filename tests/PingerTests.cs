@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using System.Net;
+using System.Threading.Tasks;
 using Garralor.Network;
 using Xunit;
 
@@ -12,6 +14,26 @@ public class PingerTests
         Assert.True(data.AmIUp);
         Assert.Equal(IPAddress.Loopback, data.Address);
         Assert.True(Pinger.PingIp(IPAddress.Loopback));
+    }
+
+    [Fact]
+    public void AsyncPingsOfLoopbackCallBackWithTheReply()
+    {
+        foreach (var ping in new Action<Pinger.PingCompletedDelegate>[] { del => Pinger.PingHostDataAsync("127.0.0.1", del), del => Pinger.PingIpAsync(IPAddress.Loopback, del) })
+        {
+            var reply = new TaskCompletionSource<PingData>();
+            ping((sender, e) => reply.SetResult(e.Data));
+            Assert.True(reply.Task.Wait(10000));
+            Assert.True(reply.Task.Result.AmIUp);
+            Assert.Equal(IPAddress.Loopback, reply.Task.Result.Address);
+        }
+    }
+
+    [Fact]
+    public void UnresolvableHostIsDown()
+    {
+        Assert.False(Pinger.PingHostData("nosuch.invalid").AmIUp);
+        Assert.False(Pinger.PingHost("nosuch.invalid"));
     }
 
     [Fact]

@@ -1,3 +1,5 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -60,5 +62,24 @@ public class ProgramTests
             File.WriteAllText(Path.Combine(Loopback.DataFolder, "Settings.xml"), "<Settings>" + NoIpService + "</Settings>");
             Assert.Contains("Network connected: ", Loopback.Run("RestartiStatus.exe"));
         });
+    }
+
+    [Fact]
+    public void FirstRunGrantsUsersOnTheDataFolderAndItsFiles()
+    {
+        var start = new ProcessStartInfo("mono", Path.Combine(Loopback.Root, "bin", "FirstRun.exe"))
+        {
+            UseShellExecute = false,
+            RedirectStandardOutput = true,
+        };
+        start.EnvironmentVariables["windir"] = Path.Combine(Loopback.Root, "stubs");
+        start.EnvironmentVariables["programdata"] = Path.GetTempPath();
+        using (var process = Process.Start(start))
+        {
+            var calls = process.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(2, calls.Length);
+            Assert.All(calls, call => Assert.Contains("/grant", call));
+            Assert.All(calls, call => Assert.Contains("Users:(M,W)", call));
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Net.NetworkInformation;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 
 namespace Garralor.Network
@@ -19,6 +20,7 @@ namespace Garralor.Network
                                    Address = reply.Address,
                                    RoundTrip = reply.RoundtripTime,
                                    BufferLength = reply.Buffer.Length,
+                                   AmIUp = reply.Status == IPStatus.Success,
                                };
                     if (reply.Options != null)
                     {
@@ -28,7 +30,7 @@ namespace Garralor.Network
                 }
             }
 
-            PingData Data
+            public PingData Data
             {
                 get;
                 set;
@@ -144,6 +146,13 @@ namespace Garralor.Network
                                AmIUp = false,
                            };
             }
+            catch (SocketException)
+            {
+                return new PingData
+                           {
+                               AmIUp = false,
+                           };
+            }
         }
 
         public static bool PingHost(string host)
@@ -169,6 +178,10 @@ namespace Garralor.Network
                 return reply != null && reply.Status == IPStatus.Success;
             }
             catch (PingException)
+            {
+                return false;
+            }
+            catch (SocketException)
             {
                 return false;
             }
