@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -67,19 +66,11 @@ public class ProgramTests
     [Fact]
     public void FirstRunGrantsUsersOnTheDataFolderAndItsFiles()
     {
-        var start = new ProcessStartInfo("mono", Path.Combine(Loopback.Root, "bin", "FirstRun.exe"))
-        {
-            UseShellExecute = false,
-            RedirectStandardOutput = true,
-        };
-        start.EnvironmentVariables["windir"] = Path.Combine(Loopback.Root, "stubs");
-        start.EnvironmentVariables["programdata"] = Path.GetTempPath();
-        using (var process = Process.Start(start))
-        {
-            var calls = process.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            Assert.Equal(2, calls.Length);
-            Assert.All(calls, call => Assert.Contains("/grant", call));
-            Assert.All(calls, call => Assert.Contains("Users:(M,W)", call));
-        }
+        Environment.SetEnvironmentVariable("windir", Path.Combine(Loopback.Root, "stubs"));
+        Environment.SetEnvironmentVariable("programdata", Path.GetTempPath());
+        var calls = Loopback.Run("FirstRun.exe").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(2, calls.Length);
+        Assert.All(calls, call => Assert.Contains("/grant", call));
+        Assert.All(calls, call => Assert.Contains("Users:(M,W)", call));
     }
 }
