@@ -34,6 +34,13 @@ public class PingerTests
     {
         Assert.False(Pinger.PingHostData("nosuch.invalid").AmIUp);
         Assert.False(Pinger.PingHost("nosuch.invalid"));
+        foreach (var ping in new Action<Pinger.PingCompletedDelegate>[] { del => Pinger.PingHostDataAsync("nosuch.invalid", del), del => Pinger.PingHostAsync("nosuch.invalid", del) })
+        {
+            var reply = new TaskCompletionSource<PingData>();
+            ping((sender, e) => reply.SetResult(e.Data));
+            Assert.True(reply.Task.Wait(10000));
+            Assert.Null(reply.Task.Result);
+        }
     }
 
     [Fact]

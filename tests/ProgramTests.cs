@@ -50,6 +50,10 @@ public class ProgramTests
             var before = Directory.GetFiles(Loopback.DataFolder).Select(File.ReadAllText).ToList();
             Assert.Equal("", Loopback.Run("ImportConfig.exe"));
             Assert.Equal(before, Directory.GetFiles(Loopback.DataFolder).Select(File.ReadAllText).ToList());
+
+            File.Delete(settings);
+            Assert.Contains("localhost ping: up", Loopback.Run("ImportConfig.exe", file));
+            Assert.Equal(File.ReadAllText(file), File.ReadAllText(settings));
         });
     }
 

@@ -241,10 +241,10 @@ namespace Garralor.Network
             }
             catch (PingException)
             {
-
+                del?.Invoke(pingSender, new PingAsycCompletedEventArgs(null));
             }
             catch (Exception)
-            { }
+            { del?.Invoke(pingSender, new PingAsycCompletedEventArgs(null)); }
         }
 
         /// <summary>
@@ -276,10 +276,10 @@ namespace Garralor.Network
             }
             catch (PingException)
             {
-
+                del?.Invoke(pingSender, new PingAsycCompletedEventArgs(null));
             }
             catch (Exception)
-            { }
+            { del?.Invoke(pingSender, new PingAsycCompletedEventArgs(null)); }
         }
 
         public static void PingIpAsync(IPAddress myaddress, PingCompletedDelegate del)
@@ -304,10 +304,10 @@ namespace Garralor.Network
             }
             catch (PingException)
             {
-
+                del?.Invoke(pingSender, new PingAsycCompletedEventArgs(null));
             }
             catch (Exception)
-            { }
+            { del?.Invoke(pingSender, new PingAsycCompletedEventArgs(null)); }
         }
 
         private static void pingSender_PingCompleted(object sender, PingCompletedEventArgs e)

@@ -11,6 +11,8 @@ namespace ImportConfig {
             try {
                 File.Move(Path.Combine(appData, @"Settings.xml"), Path.Combine(appData, @"Settings.xml.old"));
             }
+            catch (FileNotFoundException) {
+            }
             catch (Exception) {
                 File.Delete(Path.Combine(appData, @"Settings.xml.old"));
                 File.Move(Path.Combine(appData, @"Settings.xml"), Path.Combine(appData, @"Settings.xml.old"));
