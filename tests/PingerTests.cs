@@ -21,12 +21,18 @@ public class PingerTests
     {
         foreach (var ping in new Action<Pinger.PingCompletedDelegate>[] { del => Pinger.PingHostDataAsync("127.0.0.1", del), del => Pinger.PingIpAsync(IPAddress.Loopback, del) })
         {
-            var reply = new TaskCompletionSource<PingData>();
-            ping((sender, e) => reply.SetResult(e.Data));
-            Assert.True(reply.Task.Wait(10000));
-            Assert.True(reply.Task.Result.AmIUp);
-            Assert.Equal(IPAddress.Loopback, reply.Task.Result.Address);
+            var data = CallBack(ping);
+            Assert.True(data.AmIUp);
+            Assert.Equal(IPAddress.Loopback, data.Address);
         }
+    }
+
+    private static PingData CallBack(Action<Pinger.PingCompletedDelegate> ping)
+    {
+        var reply = new TaskCompletionSource<PingData>();
+        ping((sender, e) => reply.SetResult(e.Data));
+        Assert.True(reply.Task.Wait(10000));
+        return reply.Task.Result;
     }
 
     [Fact]
@@ -35,12 +41,7 @@ public class PingerTests
         Assert.False(Pinger.PingHostData("nosuch.invalid").AmIUp);
         Assert.False(Pinger.PingHost("nosuch.invalid"));
         foreach (var ping in new Action<Pinger.PingCompletedDelegate>[] { del => Pinger.PingHostDataAsync("nosuch.invalid", del), del => Pinger.PingHostAsync("nosuch.invalid", del) })
-        {
-            var reply = new TaskCompletionSource<PingData>();
-            ping((sender, e) => reply.SetResult(e.Data));
-            Assert.True(reply.Task.Wait(10000));
-            Assert.Null(reply.Task.Result);
-        }
+            Assert.Null(CallBack(ping));
     }
 
     [Fact]
