@@ -37,10 +37,10 @@ namespace Garralor.Network
                     return null;
                 }
                 //pump the data...
-                var texStream = response.GetResponseStream();
-                if (texStream != null)
+                var responseStream = response.GetResponseStream();
+                if (responseStream != null)
                 {
-                    var reader = new StreamReader(texStream);
+                    var reader = new StreamReader(responseStream);
                     var str = reader.ReadToEnd();
                     request.Abort();
                     reader.Close();

@@ -121,7 +121,7 @@ namespace Garralor.Network
                             adapter.NetworkInterfaceType == NetworkInterfaceType.Wireless80211)
                        select adapter).ToList();
 
-            var allGateways = (from ra in nis
+            var adaptersWithGateway = (from ra in nis
                                where ra.GetIPProperties().GatewayAddresses.Count > 0
                                from gatewayAddr in ra.GetIPProperties().GatewayAddresses
                                select new { ra, gatewayAddr })
@@ -129,7 +129,7 @@ namespace Garralor.Network
                                .Select(b => b.ra)
                                .ToList();
 
-            return allGateways.Count > 0;
+            return adaptersWithGateway.Count > 0;
         }
 
         /// <summary>
@@ -184,7 +184,7 @@ namespace Garralor.Network
                             adapter.NetworkInterfaceType == NetworkInterfaceType.Wireless80211)
                        select adapter).ToList();
 
-            var niret = (from ra in nis
+            var physicalAdapters = (from ra in nis
                          where ra.GetIPProperties().GatewayAddresses.Count > 0 &&
                          !ra.Name.Contains("VMware") &&
                          !ra.Name.Contains("Hyper-V") &&
@@ -194,9 +194,9 @@ namespace Garralor.Network
                          !ra.Name.Contains("vEthernet")
                          select ra).ToList();
 
-            if (niret.Count > 0)
+            if (physicalAdapters.Count > 0)
             {
-                return niret[0];
+                return physicalAdapters[0];
 
             }
 
@@ -211,10 +211,10 @@ namespace Garralor.Network
         public static string GetDefaultGatewayMac(NetworkInterface ni)
         {
             var rex = new Regex("^([0-9a-fA-F][0-9a-fA-F]-){5}([0-9a-fA-F][0-9a-fA-F])$");
-            var strip = WhatsMyGateway(ni);
+            var gateway = WhatsMyGateway(ni);
             var arp = GetArp();
 
-            if (strip == null)
+            if (gateway == null)
             {
                 return null;
             }
@@ -224,15 +224,15 @@ namespace Garralor.Network
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    if (line.Contains(strip.ToString()))
+                    if (line.Contains(gateway.ToString()))
                     {
                         //55-20-22-34-53-AA      10.5.4.3
-                        var mac = line.Split(' ');
-                        foreach (var cmac in mac)
+                        var fields = line.Split(' ');
+                        foreach (var field in fields)
                         {
-                            if (rex.Match(cmac).Success)
+                            if (rex.Match(field).Success)
                             {
-                                return cmac.Replace("-", ":");
+                                return field.Replace("-", ":");
                             }
                         }
                     }
@@ -263,8 +263,7 @@ namespace Garralor.Network
 
                 var proc = new Process {StartInfo = procStartInfo};
                 proc.Start();
-                var result = proc.StandardOutput.ReadToEnd();
-                return result;
+                return proc.StandardOutput.ReadToEnd();
             }
             catch (Exception ex)
             {

@@ -11,14 +11,14 @@ namespace Garralor.Network
         /// get the trace route to an address
         /// </summary>
         /// <param name="ipAddressOrHostName"></param>
-        /// <param name="b"></param>
+        /// <param name="buffer"></param>
         /// <returns></returns>
-        public static IEnumerable<IPAddress> GetTraceRoute(String ipAddressOrHostName, byte[] b)
+        public static IEnumerable<IPAddress> GetTraceRoute(String ipAddressOrHostName, byte[] buffer)
         {
             try
             {
                 IPAddress ipAddress = Dns.GetHostEntry(ipAddressOrHostName).AddressList[0];
-                var lip = new List<IPAddress>();
+                var hops = new List<IPAddress>();
                 using (var pingTracer = new Ping())
                 {
                     var options = new PingOptions();
@@ -26,20 +26,20 @@ namespace Garralor.Network
                     options.Ttl = 1;
                     for (int iCounter = 1; iCounter < 31; iCounter++)
                     {
-                        var reply = pingTracer.Send(ipAddress, 1000, b, options);
+                        var reply = pingTracer.Send(ipAddress, 1000, buffer, options);
                         if (reply != null && reply.Status == IPStatus.Success)
                         {
-                            lip.Add(reply.Address);
+                            hops.Add(reply.Address);
                             break;
                         }
                         if (reply != null && reply.Status == IPStatus.TtlExpired)
                         {
-                            lip.Add(reply.Address);
+                            hops.Add(reply.Address);
                         }
                         options.Ttl++;
-                    };
+                    }
                 }
-                return lip;
+                return hops;
             }
             catch (Exception)
             {

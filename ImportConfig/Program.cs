@@ -19,9 +19,8 @@ namespace ImportConfig {
             }
             File.Copy(args[0], Path.Combine(appData, @"Settings.xml"));
 
-            var s = Assembly.GetExecutingAssembly().Location;
-            var f2 = Path.Combine(Path.GetDirectoryName(s), @"iStatusMonitor.exe");
-            Process p = new Process { StartInfo = { FileName = f2 } };
+            var monitorPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), @"iStatusMonitor.exe");
+            Process p = new Process { StartInfo = { FileName = monitorPath } };
             p.Start();
         }
     }
