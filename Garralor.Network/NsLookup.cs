@@ -40,7 +40,7 @@ namespace Garralor.Network
         /// <summary>
         /// Do a regular lookup without DNS asynchronously
         /// </summary>
-        [HostProtectionAttribute(SecurityAction.LinkDemand, ExternalThreading = true)]
+        [HostProtection(SecurityAction.LinkDemand, ExternalThreading = true)]
         public static async Task<IPAddress[]> DoLookupAsync(string hostname)
         {
             try

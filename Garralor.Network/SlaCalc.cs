@@ -7,8 +7,7 @@ namespace Garralor.Network
     {
         public static float CalculateConnectSla(int replies, int tries)
         {
-            var result = (1.0f - ((float)replies / (float)tries)) * 100.0f;
-            return result;
+            return (1.0f - (float)replies / tries) * 100.0f;
         }
 
         public static int CalculatePerformanceSla(List<int> times)
